@@ -19,7 +19,7 @@ namespace UpdateForexCopierRemote
 
         {
             StartupPath = Assembly.GetExecutingAssembly().Location;
-            StartupPath = StartupPath.Substring(0, StartupPath.LastIndexOf("\\"));
+            StartupPath = StartupPath.Substring(0, StartupPath.LastIndexOf(Path.DirectorySeparatorChar));
 
             if (args.Length > 1 && args[1] == "Provider")
             {
@@ -48,6 +48,7 @@ namespace UpdateForexCopierRemote
             if (!CompareProductVersions(currentExeInfo, newExeInfo))
             {
                 WriteToConsole("update is not required");
+                return;
             }
 
             WriteToConsole("Starting to install application");
@@ -75,7 +76,7 @@ namespace UpdateForexCopierRemote
                 }
             }
 
-            string currentAppPath = currentExe.Substring(0, currentExe.LastIndexOf("\\"));
+            string currentAppPath = currentExe.Substring(0, currentExe.LastIndexOf(Path.DirectorySeparatorChar));
 
             // Setup install
             SetupUpdate(pathToSetupFile, currentAppPath);
