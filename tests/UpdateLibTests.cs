@@ -27,11 +27,12 @@ public class UpdateLibTests
     [InlineData("1.2.3.3", false, true, false)]
     public void HigherPartDecidesOverTheLowerOnes(string version, bool newer, bool older, bool same)
     {
+        FileVersion other = version.ToFileVersion();
         FileVersionInfo current = FileVersionInfo.GetVersionInfo(typeof(UpdateLibTests).Assembly.Location);
 
-        Assert.Equal(newer, version.ToFileVersion().IsNewer(current));
-        Assert.Equal(older, version.ToFileVersion().IsOlder(current));
-        Assert.Equal(same, version.ToFileVersion().IsSameVersion(current));
+        Assert.Equal(newer, other.IsNewer(current));
+        Assert.Equal(older, other.IsOlder(current));
+        Assert.Equal(same, other.IsSameVersion(current));
     }
 
     [Fact]

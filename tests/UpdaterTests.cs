@@ -17,21 +17,27 @@ public class UpdaterTests : IDisposable
     private static readonly string Mono = Environment.GetEnvironmentVariable("PATH").Split(Path.PathSeparator)
         .Select(folder => Path.Combine(folder, "mono")).First(File.Exists);
 
+    private static readonly string Updater = Built("001_UpdateForexCopierRemote/src/2_Provider_Update/UpdateForexCopierRemote", "UpdateForexCopierRemote");
+    private static readonly string Application = Built("stubs/ForexCopierRemoteReceiver", Receiver);
+    private static readonly string Setup = Built("stubs/ForexCopierRemoteSetup", "ForexCopierRemoteSetup");
+
     private readonly string temp = Directory.CreateTempSubdirectory().FullName;
+    private readonly string install;
     private Process app;
+
+    public UpdaterTests()
+    {
+        install = Directory.CreateDirectory(Path.Combine(temp, "install")).FullName;
+    }
 
     private static string Built(string project, string name)
     {
         return Path.Combine(Root, project, "bin", Configuration, "net48", name + ".exe");
     }
 
-    private static readonly string Updater = Built("001_UpdateForexCopierRemote/src/2_Provider_Update/UpdateForexCopierRemote", "UpdateForexCopierRemote");
-    private static readonly string Application = Built("stubs/ForexCopierRemoteReceiver", Receiver);
-    private static readonly string Setup = Built("stubs/ForexCopierRemoteSetup", "ForexCopierRemoteSetup");
-
     private string Installed(string name)
     {
-        return Path.Combine(temp, "install", name + ".exe");
+        return Path.Combine(install, name + ".exe");
     }
 
     private string SetupFile(string name)
@@ -44,7 +50,6 @@ public class UpdaterTests : IDisposable
     private string Update(string name, string setup, string arguments)
     {
         Directory.CreateDirectory(Path.GetDirectoryName(SetupFile(name)));
-        Directory.CreateDirectory(Path.Combine(temp, "install"));
         File.Copy(Updater, Installed("UpdateForexCopierRemote"));
         File.Copy(Application, Installed(name));
         if (setup != null)
@@ -56,7 +61,7 @@ public class UpdaterTests : IDisposable
 
         var start = new ProcessStartInfo(Mono, "UpdateForexCopierRemote.exe " + string.Format(arguments, app.Id))
         {
-            WorkingDirectory = Path.Combine(temp, "install"),
+            WorkingDirectory = install,
             RedirectStandardOutput = true
         };
         start.Environment["XDG_CONFIG_HOME"] = Path.Combine(temp, "config");
