@@ -8,7 +8,7 @@ dotnet build "$root/UpdateForexCopierRemote.slnx" -nologo -v q >/dev/null
 
 tmp=$(mktemp -d)
 mkdir -p "$tmp/install" "$tmp/config/$name"
-cp "$root/001_UpdateForexCopierRemote/src/2_Provider_Update/UpdateForexCopierRemote/bin/Debug/net48/UpdateForexCopierRemote.exe" "$tmp/install/"
+cp "$root/UpdateForexCopierRemote/bin/Debug/net48/UpdateForexCopierRemote.exe" "$tmp/install/"
 cp "$root/stubs/ForexCopierRemoteReceiver/bin/Debug/net48/ForexCopierRemoteReceiver.exe" "$tmp/install/$name.exe"
 cp "$root/stubs/ForexCopierRemoteSetup/bin/Debug/net48/ForexCopierRemoteSetup.exe" "$tmp/config/$name/${name}Setup.exe"
 

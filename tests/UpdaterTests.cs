@@ -17,7 +17,7 @@ public class UpdaterTests : IDisposable
     private static readonly string Mono = Environment.GetEnvironmentVariable("PATH").Split(Path.PathSeparator)
         .Select(folder => Path.Combine(folder, "mono")).First(File.Exists);
 
-    private static readonly string Updater = Built("001_UpdateForexCopierRemote/src/2_Provider_Update/UpdateForexCopierRemote", "UpdateForexCopierRemote");
+    private static readonly string Updater = Built("UpdateForexCopierRemote", "UpdateForexCopierRemote");
     private static readonly string Application = Built("stubs/ForexCopierRemoteReceiver", Receiver);
     private static readonly string Setup = Built("stubs/ForexCopierRemoteSetup", "ForexCopierRemoteSetup");
 
