@@ -16,7 +16,6 @@ namespace UpdateForexCopierRemote
         private static bool isSource = false;
 
         private static void Main(string[] args)
-
         {
             StartupPath = Assembly.GetExecutingAssembly().Location;
             StartupPath = StartupPath.Substring(0, StartupPath.LastIndexOf(Path.DirectorySeparatorChar));
